@@ -67,6 +67,18 @@ namespace WhisperCli.Tests
     }
 
     [Fact]
+    public void RemoveMappingStopsApplyingTheMappingOfAWord()
+    {
+      Use("new line", "\n");
+      UIWord[] words = Parser.GetWords(Make("a new line b"));
+      Assert.NotNull(words[1].Mapping);
+
+      Parser.RemoveMapping(words[1].Mapping);
+
+      Assert.Equal("A new line b", Text(Make("a new line b")));
+    }
+
+    [Fact]
     public void LongestMatchWins()
     {
       Use("new", "old", "new york", "NYC");

@@ -145,7 +145,7 @@ namespace WhisperCli
         {
           if (outWord == "\n")
           {
-            result.Add(new UIWord { Text = "\n" });
+            result.Add(new UIWord { Text = "\n", Mapping = best });
             continue;
           }
 
@@ -156,7 +156,7 @@ namespace WhisperCli
             continue;
           }
 
-          result.Add(new UIWord { Text = WordText(outWord), Start = start, End = end });
+          result.Add(new UIWord { Text = WordText(outWord), Start = start, End = end, Mapping = best });
         }
 
         i += bestLen;

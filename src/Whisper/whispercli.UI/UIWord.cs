@@ -8,6 +8,7 @@ namespace WhisperCli
     public string Text;
     public TimeSpan Start;
     public TimeSpan End;
+    public Mapping Mapping;
 
     public bool IsNewline => string.IsNullOrEmpty(Text) || Text == "\n";
 
