@@ -69,13 +69,16 @@ namespace WhisperCli.Tests
     [Fact]
     public void RemoveMappingStopsApplyingTheMappingOfAWord()
     {
-      Use("new line", "\n");
+      string file = Use("new line", "\n");
       UIWord[] words = Parser.GetWords(Make("a new line b"));
       Assert.NotNull(words[1].Mapping);
 
       Parser.RemoveMapping(words[1].Mapping);
 
       Assert.Equal("A new line b", Text(Make("a new line b")));
+      Parser.AddMapping("comma", ",");
+      Parser.InitMappings(file);
+      Assert.Equal("A new line b,", Text(Make("a new line b comma")));
     }
 
     [Fact]

@@ -52,8 +52,12 @@ namespace WhisperCli
       .Select(m => new Mapping(m.From, m.To))
       .ToArray();
 
-    public static void RemoveMapping(Mapping mapping) =>
+    public static void RemoveMapping(Mapping mapping)
+    {
       Mappings = Mappings.Where(m => m != mapping).ToArray();
+      TextMappings.Remove(TextMappings.Find(m => m.From == mapping.From && m.To == mapping.To));
+      SaveMappings();
+    }
 
     /// <summary>
     /// Gets the words of a transcript with timing. Segments without words are
