@@ -179,7 +179,7 @@ namespace WhisperCli
         return false;
 
       foreach (char c in text)
-        if (c != '.' && c != ',' && c != ';' && c != ':' && c != '!' & c != '?')
+        if (c != '.' && c != ',' && c != ';' && c != ':' && c != '!' && c != '?')
           return false;
 
       return true;
